@@ -1,0 +1,15 @@
+using Foundation;
+using Foundation.Statistics;
+
+namespace Engine
+{
+	/// <summary>
+	/// Shared base type for the pick bonus rounds.
+	/// </summary>
+	public class BonusMachine
+	{
+		public BonusMachine ()
+		{
+		}
+	}
+}
