@@ -1,6 +1,3 @@
-using Foundation;
-using Foundation.Statistics;
-
 namespace Engine
 {
 	/// <summary>

@@ -51,8 +51,8 @@ namespace Engine
         public double GetNextOffer(double betAmount)
         {
             List<DealNoDealResult> available = new List<DealNoDealResult>();
-            foreach (DealNoDealResult result in config.PossibleResults)
-                available.Add(result);
+            foreach (DealNoDealResult possibleResult in config.PossibleResults)
+                available.Add(possibleResult);
 
             float totalWeight = 0f;
             foreach (DealNoDealResult deal in available)

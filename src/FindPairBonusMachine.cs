@@ -1,6 +1,4 @@
 using System;
-using Foundation;
-using Foundation.Statistics;
 using System.Linq;
 using System.Collections.Generic;
 

@@ -4,9 +4,6 @@ namespace Engine
 	using System.Linq;
 	using System.Collections.Generic;
 	
-	using Foundation;
-	using Foundation.Statistics;
-	using Foundation.Charting;
 	
 	
 	public class SlotMachine
