@@ -88,8 +88,8 @@ namespace Engine
 
         public void AddResult(ResultType type, List<int> pos, float multiple)
         {
-            // Checks before adding, so a type can hold up to MAX_OF_A_TYPE + 1 entries.
-            if (Results[type].Count > MAX_OF_A_TYPE)
+            // A full type takes no more entries.
+            if (Results[type].Count >= MAX_OF_A_TYPE)
                 return;
 
             //converting to string
@@ -154,7 +154,7 @@ namespace Engine
             else
             {
                 //if the req type is empty return the standard win
-                return GetResult(ResultType.LossWin);
+                return GetResult(ResultType.StandardWin);
             }
         }
 

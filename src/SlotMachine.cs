@@ -220,16 +220,15 @@ namespace Engine
 			}
 			
 			
-			List<Buff> newlyAddedBuffs = null;
+			List<Buff> newlyAddedBuffs = new List<Buff>();
 			if (!String.IsNullOrEmpty(this.Config.StickyPattern) && (this.config.StickyPattern == "Wilds"))
 			{
 				for (int i = 0; i < VisibleSymbols.Count; i++)
 				{
 					for (int j = 0; j < VisibleSymbols[i].Count; j++)
 					{
-						// Only the buff list from the last cell is kept, so a retry can undo just
-						// those buffs.
-						newlyAddedBuffs = user.BuffManager.TryAddStickyWild(i, j, VisibleSymbols[i][j], this.config.Name, this.config.BetResource);
+						// Every cell's new buffs are gathered, so a retry can undo them all.
+						newlyAddedBuffs.AddRange(user.BuffManager.TryAddStickyWild(i, j, VisibleSymbols[i][j], this.config.Name, this.config.BetResource));
 					}
 				}
 			}
@@ -252,7 +251,7 @@ namespace Engine
 				{
 					for (int j = 0; j < VisibleSymbols[i].Count; j++)
 					{
-						newlyAddedBuffs = user.BuffManager.TryAddMeltingStickyWild(i, j, VisibleSymbols[i][j], spins, this.config.Name, this.config.BetResource, VisibleSymbols[i].Count);
+						newlyAddedBuffs.AddRange(user.BuffManager.TryAddMeltingStickyWild(i, j, VisibleSymbols[i][j], spins, this.config.Name, this.config.BetResource, VisibleSymbols[i].Count));
 					}
 				}
 			}
@@ -335,7 +334,8 @@ namespace Engine
 			
 			user.UpdateResource(new Resource(){ Name = "Exp", Count = (user.Level.ExpSpinMultiplier * bet * expMultiplier)  });
 			
-			foreach (Resource r in spin.AllWinnings())
+			List<Resource> winnings = spin.AllWinnings();
+			foreach (Resource r in winnings)
 			{
 				if (r.Name == "Exp")
 				{
@@ -343,10 +343,9 @@ namespace Engine
 				}
 			}
 			
-			// AllWinnings is read after exp scaling, so the scaled counts are what gets credited
-			// and drained.
-			user.UpdateResources(spin.AllWinnings());
-			user.DrainWinPoints(spin.AllWinnings());
+			// The same list, after exp scaling, is what gets credited and drained.
+			user.UpdateResources(winnings);
+			user.DrainWinPoints(winnings);
 			
 			if (this.Config.ResourceTrades != null)
 			{
@@ -926,7 +925,7 @@ namespace Engine
 			user.GetResource("SpinsSinceFreeSpin").Count += mod;
 			
 			// Some fun with loss types
-			if ((result != ResultType.StandardWin) &&
+			if ((result != ResultType.UtterLoss) &&
 			    (result != ResultType.LossWAnticipatedBonus) &&
 			    (result != ResultType.LossWAnticipatedFreespin) &&
 			    (result != ResultType.LossWDiamonds) &&
