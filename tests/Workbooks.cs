@@ -16,7 +16,7 @@ namespace Engine.Tests
     static class Workbooks
     {
         public const string Symbols = "Name|Type|Art|Sound|Animation|Hit|AntSound|AntAnimation|Multiplier|SyncHiddenWeight\n"
-            + "Wild|Wild\nCherry|Normal\nBell|Normal\nGem|Normal\nSeven|Normal||||||||1\nHidden|SyncHidden";
+            + "Wild|Wild|||||||2\nCherry|Normal\nBell|Normal\nGem|Normal\nSeven|Normal||||||||1\nHidden|SyncHidden";
 
         /// <summary>
         /// Sheets come as a name followed by its rows: one line a row, cells split on '|'. Numbers
@@ -61,9 +61,10 @@ namespace Engine.Tests
                 "Symbols", Symbols,
                 "ReelLayout", "Reels\n" + reels,
                 "Rewards", "Rewards\n" + rewards,
-                "Anticipation", "Anticipation",
             };
             sheets.AddRange(moreSheets);
+            if (!sheets.Contains("Anticipation"))
+                sheets.AddRange(new[] { "Anticipation", "Anticipation" });
             return Load(sheets.ToArray());
         }
 
