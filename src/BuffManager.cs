@@ -168,9 +168,10 @@ namespace Engine
                 for (int i = 0; i < rows; ++i)
                 {
                     y = i;
-                    // Any StickySymbolBuff subclass already on the cell blocks a new one, so
-                    // melting, plain and hidden buffs never stack on one position.
-                    if (ActiveBuffs.Find(b => b is StickySymbolBuff && (b as StickySymbolBuff).X == x && (b as StickySymbolBuff).Y == y) == null)
+                    // Any StickySymbolBuff subclass that applies to this machine and already
+                    // sits on the cell blocks a new one, so melting, plain and hidden buffs never
+                    // stack on one position.
+                    if (GetValidActiveBuffs(targetMachine, targetMachineType).Find(b => b is StickySymbolBuff && (b as StickySymbolBuff).X == x && (b as StickySymbolBuff).Y == y) == null)
                     {
                         MeltingStickySymbolBuff buff = new MeltingStickySymbolBuff()
                         {
@@ -197,9 +198,9 @@ namespace Engine
             List<Buff> ret = new List<Buff>();
             if (symbol.IsWild())
             {
-                // Skips a cell that already holds any sticky buff, so calling again for the same
-                // cell adds nothing.
-                if (ActiveBuffs.Find(b => b is StickySymbolBuff && (b as StickySymbolBuff).X == x && (b as StickySymbolBuff).Y == y) == null)
+                // Skips a cell that already holds a sticky buff applying to this machine, so
+                // calling again for the same cell adds nothing.
+                if (GetValidActiveBuffs(targetMachine, targetMachineType).Find(b => b is StickySymbolBuff && (b as StickySymbolBuff).X == x && (b as StickySymbolBuff).Y == y) == null)
                 {
                     StickySymbolBuff buff = new StickySymbolBuff() 
                     { 

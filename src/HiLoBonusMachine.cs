@@ -101,13 +101,14 @@ namespace Engine
                 }
             }
 
-            // Fail always draws a value that loses for the user's choice.
+            // Fail always draws a value that loses for the user's choice. With no value on the
+            // losing side, as for Low from 14, it draws the current value, since a tie loses.
             if (filter == HiLoNextFilter.Fail)
             {
                 if (userChoice == HiLoChoice.Low)
-                    nextValue = PickFrom(more);
+                    nextValue = more.Count > 0 ? PickFrom(more) : currentValue;
                 else
-                    nextValue = PickFrom(less);
+                    nextValue = less.Count > 0 ? PickFrom(less) : currentValue;
             }
             else if (filter == HiLoNextFilter.LogicalOrRandom || filter == HiLoNextFilter.LogicalOnlyCentered)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using ICSharpCode.SharpZipLib.GZip;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -153,7 +154,10 @@ namespace Engine
             }
             else
             {
-                //if the req type is empty return the standard win
+                //if the req type is empty return the standard win; with no standard win either
+                //there is nothing to return
+                if (type == ResultType.StandardWin)
+                    throw new System.Exception("no result found");
                 return GetResult(ResultType.StandardWin);
             }
         }
@@ -178,10 +182,9 @@ namespace Engine
                     {
                         foreach (WeightedResultString result in Results[(ResultType)i])
                         {
-                            // Line format is "typeIndex:weight:positions". Multiple is not
-                            // written, so it is lost on a round trip and reads back as 0. Weight
-                            // uses the current culture's number format.
-                            byte[] bytes = ascii.GetBytes(i + ":" + result.Weight + ":" + result.ResultString + "\n");
+                            // Line format is "typeIndex:weight:positions:multiple", with
+                            // numbers in the invariant culture's format.
+                            byte[] bytes = ascii.GetBytes(i + ":" + result.Weight.ToString(CultureInfo.InvariantCulture) + ":" + result.ResultString + ":" + result.Multiple.ToString(CultureInfo.InvariantCulture) + "\n");
                             writer.Write(bytes, 0, bytes.Length);
                         }
                     }
@@ -204,8 +207,10 @@ namespace Engine
                     string[] split = line.Split(':');
                     ResultType type = (ResultType)System.Convert.ToInt32(split[0]);
 
-                    // Any line that does not hold three ':'-separated fields throws here.
-                    Results[type].Add(new WeightedResultString { ResultString = split[2], Weight = (float)System.Convert.ToDouble(split[1]) });
+                    // Any line that does not hold three ':'-separated fields throws here. A line
+                    // without the fourth field, the multiple, reads it as 0.
+                    Results[type].Add(new WeightedResultString { ResultString = split[2], Weight = (float)System.Convert.ToDouble(split[1], CultureInfo.InvariantCulture),
+                        Multiple = split.Length > 3 ? (float)System.Convert.ToDouble(split[3], CultureInfo.InvariantCulture) : 0 });
                 }
             }
         }

@@ -703,7 +703,8 @@ namespace Engine
 										}
 										else
 										{
-											return 1;
+											// Credits first, then the other types in name order
+											return b.Payout.RewardType == "Credits" ? 1 : string.CompareOrdinal(a.Payout.RewardType, b.Payout.RewardType);
 										}
 									}
 									);

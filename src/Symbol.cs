@@ -41,11 +41,11 @@ namespace Engine
     }
     public class WeightedMachineLayout : List<WeightedReelLayout>
     {
-        public int GetTotalStops(double luckFactor)
+        public long GetTotalStops(double luckFactor)
         {
             // Starts at 1 because the result is a product: the number of stop combinations across
             // all reels. For example, reels with 10, 20 and 5 stops give 1000.
-            int stops = 1;
+            long stops = 1;
             foreach (WeightedReelLayout layout in this)
                 stops *= layout.GetTotalStops(luckFactor);
             return stops;

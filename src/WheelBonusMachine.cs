@@ -174,11 +174,12 @@ namespace Engine
             }
             else
             {
-                // With no valid slot, the move becomes a death move. The caller sees earlyDeath
-                // true, whatever the inner call reports.
+                // With no valid slot, the move becomes a death move; a death move with no used
+                // slot in range lands on a new one instead. The caller sees earlyDeath true,
+                // whatever the inner call reports.
                 earlyDeath = true;
                 bool noEarlyDeath;
-                return FindPositionWithinRange(curPos, availablePositions, StepType.Death, out noEarlyDeath);
+                return FindPositionWithinRange(curPos, availablePositions, stepType == StepType.Death ? StepType.Standard : StepType.Death, out noEarlyDeath);
             }
         }
     }

@@ -39,6 +39,11 @@ namespace Engine.Tests
                 Assert.InRange(next, 2, 7);
                 Assert.False(hilo.GetNextValue(8, HiLoChoice.Low, HiLoNextFilter.Fail, out next));
                 Assert.InRange(next, 9, 14);
+                // Nothing is above 14 or below 2, so only a tie loses
+                Assert.False(hilo.GetNextValue(14, HiLoChoice.Low, HiLoNextFilter.Fail, out next));
+                Assert.Equal(14, next);
+                Assert.False(hilo.GetNextValue(2, HiLoChoice.Hi, HiLoNextFilter.Fail, out next));
+                Assert.Equal(2, next);
 
                 // From 5, Hi is logical (nine values above) and Low is not (three below)
                 Assert.True(hilo.GetNextValue(5, HiLoChoice.Hi, HiLoNextFilter.LogicalOrRandom, out next));
@@ -174,6 +179,12 @@ namespace Engine.Tests
                     landed.Add(position);
                 }
             }
+
+            // One step ends at once, with no used slot to land on: a new slot that pays nothing
+            wheel.Config.PossibleSteps[1].Steps = 1;
+            WheelResult only = wheel.GetResults(1).Single();
+            Assert.InRange(only.Steps, 1, 3);
+            Assert.Equal(0, only.Winning);
         }
     }
 }

@@ -64,6 +64,19 @@ namespace Engine.Tests
         }
 
         [Fact]
+        public void AWildSticksOnceACellOnEachMachineThatLandsIt()
+        {
+            BuffManager buffs = new BuffManager();
+            Symbol wild = new Symbol { Name = "Wild", Type = "Wild" };
+
+            Assert.Single(buffs.TryAddStickyWild(0, 0, wild, "A", "Credits"));
+            Assert.Empty(buffs.TryAddStickyWild(0, 0, wild, "A", "Credits"));
+            Assert.Single(buffs.TryAddStickyWild(0, 0, wild, "B", "Credits"));
+            Assert.Single(buffs.TryAddMeltingStickyWild(0, 0, wild, 3, "C", "Credits", 1));
+            Assert.Empty(buffs.TryAddMeltingStickyWild(0, 0, wild, 3, "C", "Credits", 1));
+        }
+
+        [Fact]
         public void TheFreeSpinMultiplierPaysOnlyOnItsFreeSpinMachine()
         {
             const string cherries = "1|1|Cherry|1|1|Cherry|1|1|Cherry";

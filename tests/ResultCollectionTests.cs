@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -27,6 +28,7 @@ namespace Engine.Tests
             results.AddResult(ResultType.StandardWin, new List<int> { 1, 2, 3 }, 2);
 
             Assert.Equal(new[] { 1, 2, 3 }, results.GetResult(ResultType.MegaWin));
+            Assert.Throws<Exception>(() => new MachineResultCollection().GetResult(ResultType.MegaWin));
         }
 
         [Fact]
@@ -40,6 +42,11 @@ namespace Engine.Tests
 
             Assert.Equal(new[] { 0, 3 }, winners);
             Assert.Throws<Exception>(() => machine.CalculateResultsForPosition(9, new User()));
+
+            // Five reels of 300 stops make 300^5 positions, more than an int holds
+            string reel = "300|300|Cherry";
+            machine = new SlotMachine(Workbooks.Machine("ReelCount|5", string.Join("|", Enumerable.Repeat(reel, 5)), "Cherry|Line|5|Credits|5"));
+            Assert.Single(machine.CalculateResultsForPosition(int.MaxValue, new User()).Winnings);
         }
 
         [Fact]
@@ -82,16 +89,30 @@ namespace Engine.Tests
             MachineResultCollection results = new MachineResultCollection();
             results.AddResult(ResultType.LossWin, new List<int> { 1, 2, 3 }, 0.5f);
             results.AddResult(ResultType.EpicWin, new List<int> { 4, 5, 6 }, 80);
+            results.AddResult(ResultType.StandardWin, new List<int> { 7, 8, 9 }, 2);
             results.ApplyWeights();
             string path = Path.GetTempFileName();
+            CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
 
-            results.WriteToFile(path);
+            // Written where the decimal separator is a comma, read where it is a point
             MachineResultCollection read = new MachineResultCollection();
-            read.ReadFromFile(File.OpenRead(path));
-            File.Delete(path);
+            try
+            {
+                CultureInfo.CurrentCulture = comma;
+                results.WriteToFile(path);
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+                read.ReadFromFile(File.OpenRead(path));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                File.Delete(path);
+            }
 
             Assert.Equal(new[] { 4, 5, 6 }, read.GetResult(ResultType.EpicWin));
             Assert.Equal(1, read.Results[ResultType.LossWin].Single().Weight);
+            Assert.Equal(results.Results[ResultType.StandardWin].Single().Weight, read.Results[ResultType.StandardWin].Single().Weight);
 
             read.Append(results);
             Assert.Equal(new[] { "1,2,3", "1,2,3" }, read.Results[ResultType.LossWin].Select(r => r.ResultString));
