@@ -161,15 +161,15 @@ namespace Engine
         {
             if (centered)
             {
-                List<int> cost = new List<int>();
+                List<int> centeredValues = new List<int>();
                 foreach (int value in values)
                 {
                     // The centered pick keeps only values 4 to 12.
                     if (value > 3 && value < 13)
-                        cost.Add(value);
+                        centeredValues.Add(value);
                 }
 
-                return cost[Rand.Next(cost.Count)];
+                return centeredValues[Rand.Next(centeredValues.Count)];
             }
 
             return values[Rand.Next(values.Count)];

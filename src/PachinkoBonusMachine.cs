@@ -49,22 +49,22 @@ namespace Engine
 
         public PachinkoReward BallExpire(double betAmount, int multiplier)
         {
-            PachinkoBucket wepBucket = null; ;
+            PachinkoBucket lowestBucket = null;
 
             // Picks the Credits bucket with the smallest unscaled count. On a tie, the first one
             // found is kept.
             foreach(PachinkoBucket bucket in config.Buckets)
                 if(bucket.UnscaledWin.Name == "Credits")
                 {
-                    if (wepBucket == null || wepBucket.UnscaledWin.Count > bucket.UnscaledWin.Count)
-                        wepBucket = bucket;
+                    if (lowestBucket == null || lowestBucket.UnscaledWin.Count > bucket.UnscaledWin.Count)
+                        lowestBucket = bucket;
                 }
 
             // Unlike LandInBucket, the count is scaled by the bet only. The multiplier is just
             // recorded.
             PachinkoReward reward = new PachinkoReward
             {
-                Reward = new Resource { Count = wepBucket.UnscaledWin.Count * betAmount, Name = wepBucket.UnscaledWin.Name },
+                Reward = new Resource { Count = lowestBucket.UnscaledWin.Count * betAmount, Name = lowestBucket.UnscaledWin.Name },
                 RewardMultiplied = (int)multiplier,
             };
             return reward;

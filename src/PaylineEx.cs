@@ -22,7 +22,7 @@ namespace Engine
         {
             // Each list is scanned from its first entry. The count stops at the first symbol that
             // is neither the target nor a wild, so only the leading run counts.
-            bool Overrules = false;
+            bool overrules = false;
 
             int leftOfSymbol = 0, rightOfSymbol = 0;
 
@@ -53,7 +53,7 @@ namespace Engine
 
             // If the left payline has the same symbol combination, we know that left-most symbol has
             // to be the same.
-            Overrules = true;
+            overrules = true;
             // Since leftOfSymbol >= rightOfSymbol, left has at least rightOfSymbol entries, so
             // left[i] is in range. The shared run must sit on the same cells. If right has no
             // matching run, the loop is skipped and left overrules.
@@ -63,12 +63,12 @@ namespace Engine
                 // TRUE.
                 if (left[i].x != right[i].x || left[i].y != right[i].y)
                 {
-                    Overrules = false;
+                    overrules = false;
                     break;
                 }
             }
 
-            return Overrules;
+            return overrules;
         }
     }
 }

@@ -194,7 +194,7 @@ namespace Engine
 				
 				PositionShifts.Add(PositionShift);
 				
-				ReelSymbols symbolRow = new ReelSymbols();
+				ReelSymbols reelSymbols = new ReelSymbols();
 				
 				for (int row = 0; row < this.config.VisibleSymbolsPerReel; row++)
 				{
@@ -206,7 +206,7 @@ namespace Engine
 					
 					if (s != null)
 					{
-						symbolRow.Add(s);
+						reelSymbols.Add(s);
 					}
 					else
 					{
@@ -214,7 +214,7 @@ namespace Engine
 					}
 				}
 				
-				VisibleSymbols.Add(symbolRow);
+				VisibleSymbols.Add(reelSymbols);
 				
 				ReelNum++;
 			}
@@ -398,7 +398,7 @@ namespace Engine
 				pos -= reelStop;
 				pos /= layout.GetTotalStops(luckFactor);
 				
-				ReelSymbols symbolRow = new ReelSymbols();
+				ReelSymbols reelSymbols = new ReelSymbols();
 				
 				for (int row = 0; row < this.config.VisibleSymbolsPerReel; row++)
 				{
@@ -418,7 +418,7 @@ namespace Engine
 					
 					if (s != null)
 					{
-						symbolRow.Add(s);
+						reelSymbols.Add(s);
 					}
 					else
 					{
@@ -426,7 +426,7 @@ namespace Engine
 					}
 				}
 				
-				VisibleSymbols.Add(symbolRow);
+				VisibleSymbols.Add(reelSymbols);
 			}
 			
 			SpinResult results = this.CalculateResultsForLayout(VisibleSymbols, user);
