@@ -58,9 +58,9 @@ namespace Engine
             // Removed subscribers hear of each old free-spin multiplier for this machine before
             // RemoveAll drops them, so at most one stays after the new one is added.
             foreach (Buff b in ActiveBuffs)
-                if (b is MultiplierBuff && (b as MultiplierBuff).TargetMachine == machineName && (b as MultiplierBuff).TargetMachineType == "FreeSpin")
+                if (b is MultiplierBuff && b.TargetMachine == machineName && b.TargetMachineType == "FreeSpin")
                     if (OnBuffRemoved != null) OnBuffRemoved(b);
-            ActiveBuffs.RemoveAll(b => b is MultiplierBuff && (b as MultiplierBuff).TargetMachine == machineName && (b as MultiplierBuff).TargetMachineType == "FreeSpin");
+            ActiveBuffs.RemoveAll(b => b is MultiplierBuff && b.TargetMachine == machineName && b.TargetMachineType == "FreeSpin");
             
             // Rolls 0 to 99: below 45 gives 2x (45%), 45 to 84 gives 3x (40%), 85 to 99 gives 4x
             // (15%).

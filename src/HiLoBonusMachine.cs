@@ -62,7 +62,6 @@ namespace Engine
         {
             List<int> less = new List<int>();
             List<int> more = new List<int>();
-            List<int> both = new List<int>();
 
             // Card values run from 2 to 14. The current value is excluded from both sides.
             for(int value = 2; value < 15; value++)

@@ -42,7 +42,7 @@ namespace Engine
             PachinkoReward reward = new PachinkoReward
             {
                 Reward = resource,
-                RewardMultiplied = (int)multiplier,
+                RewardMultiplied = multiplier,
             };
             return reward;
         }
@@ -65,7 +65,7 @@ namespace Engine
             PachinkoReward reward = new PachinkoReward
             {
                 Reward = new Resource { Count = lowestBucket.UnscaledWin.Count * betAmount, Name = lowestBucket.UnscaledWin.Name },
-                RewardMultiplied = (int)multiplier,
+                RewardMultiplied = multiplier,
             };
             return reward;
         }

@@ -83,8 +83,6 @@ namespace Engine
 				user.BuffManager.ActiveBuffs.Remove(removeBuff);
 			}
 			
-			int ReelNum = 0;
-			
 			
 			List<int> FinalPositions = new List<int>();
 			List<int> PositionShifts = new List<int>();
@@ -215,8 +213,6 @@ namespace Engine
 				}
 				
 				VisibleSymbols.Add(reelSymbols);
-				
-				ReelNum++;
 			}
 			
 			
@@ -732,9 +728,7 @@ namespace Engine
 		/// </summary>
 		public ResultType GetManagedResultType(User user, bool ignoreManagedBands, bool ignoreThresholdCounters)
 		{
-			bool hasBonus = false;
-			
-			hasBonus = (this.config.Payouts.Find(p => p.RewardType == "Bonus") != null);
+			bool hasBonus = (this.config.Payouts.Find(p => p.RewardType == "Bonus") != null);
 			
 			
 			if (!ignoreThresholdCounters)
