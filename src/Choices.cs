@@ -10,7 +10,7 @@ namespace Engine
         Fail
     }
     /// <summary>
-    /// Choice when about to enter Hi or Lo engineering model
+    /// The player's guess for the next hi-lo card: higher (Hi) or lower (Low).
     /// </summary>
     public enum HiLoChoice
     {
@@ -22,7 +22,8 @@ namespace Engine
         None
     }
     /// <summary>
-    /// Choice when to step into Death measurement
+    /// How a wheel move picks its slot: Standard an unused one, WithinDeath an unused one with a
+    /// used one in reach, Death a used one.
     /// </summary>
     public enum StepType
     {
